@@ -1,0 +1,16 @@
+using System;
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    public class ServiceWrapper<T>
+    {
+        public T Channel { get; private set; }
+
+        public ServiceWrapper(String valueA, String valueB)
+        {
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            Channel = factory.CreateChannel();
+        }
+    }
+}
