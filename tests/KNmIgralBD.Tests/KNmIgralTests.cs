@@ -38,10 +38,16 @@ namespace KNmIgralBD.Tests
             this.servidor = servidor;
         }
 
-        private KNmIgral Conectar()
+        private KNmIgral Crear()
         {
             KNmIgral igral = new KNmIgral();
             igral.Set_Appserver("localhost:" + servidor.Puerto, "KNmIgralBD");
+            return igral;
+        }
+
+        private KNmIgral Conectar()
+        {
+            KNmIgral igral = Crear();
             Object dataOut;
             String txtError;
             Assert.Equal(0, igral.ProgramLogin(new Object[] { "ana", "secreto" }, out dataOut, out txtError));
@@ -51,8 +57,7 @@ namespace KNmIgralBD.Tests
         [Fact]
         public void ProgramLogin_AceptaUsuarioYRechazaUsuarioVacio()
         {
-            KNmIgral igral = new KNmIgral();
-            igral.Set_Appserver("localhost:" + servidor.Puerto, "KNmIgralBD");
+            KNmIgral igral = Crear();
             Object dataOut;
             String txtError;
             Assert.Equal(0, igral.ProgramLogin(new Object[] { "ana", "secreto" }, out dataOut, out txtError));
@@ -93,8 +98,7 @@ namespace KNmIgralBD.Tests
             COMException error = Assert.Throws<COMException>(() => igral.AS_GetRecords("dspNoExiste", -1, out recsOut, 0, "", ref parametros, ref ownerData));
             Assert.Contains("Proveedor desconocido", error.Message);
 
-            KNmIgral sinLogin = new KNmIgral();
-            sinLogin.Set_Appserver("localhost:" + servidor.Puerto, "KNmIgralBD");
+            KNmIgral sinLogin = Crear();
             error = Assert.Throws<COMException>(() => sinLogin.BuscarFechaServidor());
             Assert.Contains("Sesión no iniciada", error.Message);
         }
