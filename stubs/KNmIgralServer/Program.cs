@@ -19,7 +19,7 @@ namespace KNmIgralServer
         public static ServiceHost Abrir(int puerto)
         {
             ServiceHost host = new ServiceHost(typeof(Servidor));
-            host.AddServiceEndpoint(typeof(IKNmIgralWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KNmIgralBD");
+            host.AddServiceEndpoint(typeof(IKNmIgralWCF), new NetTcpBinding(), "net.tcp://localhost:" + puerto + "/KNmIgralBD");
             host.Open();
             return host;
         }

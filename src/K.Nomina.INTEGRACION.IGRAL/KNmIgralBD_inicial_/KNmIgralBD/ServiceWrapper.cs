@@ -9,7 +9,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(String valueA, String valueB)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
             Channel = factory.CreateChannel();
         }
     }
