@@ -76,7 +76,7 @@ namespace KNmIgralBD
 
             object[] p_data_in;
 
-            if (Params is object[] && (!(Params is DBNull)))
+            if (Params is object[])
                 p_data_in = (object[])Params;
             else
             {
@@ -118,7 +118,7 @@ namespace KNmIgralBD
         {
             object[] g_data_pout;
             if (!(Data is DBNull))
-                g_data_pout = (object[])(Data);
+                g_data_pout = (object[])Data;
             else
             {
                 g_data_pout = new object[1];
@@ -278,13 +278,13 @@ namespace KNmIgralBD
             }
             catch (CommunicationException exp)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = exp.Message;
                 return 0;
             }
             catch (TimeoutException exp)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = exp.Message;
                 return 0;
             }
@@ -426,8 +426,7 @@ namespace KNmIgralBD
         {
             try
             {
-                int response = com.GenerarRMT((object[])pDataIN);
-                return response;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException exp)
             {
@@ -485,9 +484,8 @@ namespace KNmIgralBD
         {
             try
             {
-                object[] g_data_pin = (Object[])(pDataIN);
                 object[] g_data_pout;
-                int response = com.EjecutarSQL(g_data_pin, out g_data_pout, out pStError);
+                int response = com.EjecutarSQL((object[])pDataIN, out g_data_pout, out pStError);
                 pDataOUT = g_data_pout;
 
                 return response;
@@ -499,9 +497,8 @@ namespace KNmIgralBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] g_data_pin = (Object[])(pDataIN);
                 object[] g_data_pout;
-                int response = com.EjecutarSQL(g_data_pin, out g_data_pout, out pStError);
+                int response = com.EjecutarSQL((object[])pDataIN, out g_data_pout, out pStError);
                 pDataOUT = g_data_pout;
 
                 return response;
@@ -509,9 +506,8 @@ namespace KNmIgralBD
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] g_data_pin = (Object[])(pDataIN);
                 object[] g_data_pout;
-                int response = com.EjecutarSQL(g_data_pin, out g_data_pout, out pStError);
+                int response = com.EjecutarSQL((object[])pDataIN, out g_data_pout, out pStError);
                 pDataOUT = g_data_pout;
 
                 return response;
