@@ -116,18 +116,18 @@ namespace KNmIgralBD
 
         public Object AS_DataRequest(String ProviderName, Object Data)
         {
-            object[] g_data_pout;
+            object[] g_data_pin;
             if (!(Data is DBNull))
-                g_data_pout = (object[])Data;
+                g_data_pin = (object[])Data;
             else
             {
-                g_data_pout = new object[1];
-                g_data_pout[0] = "";
+                g_data_pin = new object[1];
+                g_data_pin[0] = "";
             }
 
             try
             {
-                return com.AS_DataRequest(ProviderName, g_data_pout);
+                return com.AS_DataRequest(ProviderName, g_data_pin);
             }
             catch (FaultException exp)
             {
@@ -136,7 +136,7 @@ namespace KNmIgralBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, g_data_pout);
+                return com.AS_DataRequest(ProviderName, g_data_pin);
             }
             catch (TimeoutException exp)
             {
